@@ -85,7 +85,7 @@ public class GameController : MonoBehaviour {
 
     private int nextNote;
     bool ChangedColorCylinder = false;
-    bool ChangedColorCylinder2 = false;
+    bool ChangedColorCylinder2 = true;
     public bool isSoundOn;
     public Sprite SoundOn;
     public Sprite SoundOff;

@@ -164,8 +164,8 @@ public class JobTests : SceneTest
     [Fact]
     public void Tilt_TurnsBothCylindersRedderInDoubleMode()
     {
-        Boot("currentGameMode", "3");
-        Run("click StartButton", "wait 0.5");
+        Boot("currentGameMode", "2");
+        Run("click changeGameModeRightButton", "click StartButton", "wait 0.5");
 
         Run("tilt 22", "wait 1");
 
