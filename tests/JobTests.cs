@@ -44,6 +44,8 @@ public class JobTests : SceneTest
         Assert.Equal(0.001f, Physics.sleepThreshold);
         Assert.Equal(3, game.GameParts.transform.childCount);
         Assert.Equal("Board6(Clone)", game.nBoard.name);
+        Run("click changeGameModeLeftButton", "click StartButton", "tap", "fall", "click NotContinueGameAfteDieButton");
+        Assert.Contains("leaderboard YOUR_LEADERBOARD_EXPERT_SCORE_ID: score 1 reported", output.ToString());
     }
 
     [Fact]
