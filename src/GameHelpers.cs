@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Collections.Generic;
 using DG.Tweening;
 using UnityEngine;
 
@@ -29,21 +30,26 @@ public class GameHelpers : MonoBehaviour
     /// </summary>
     void Update()
     {
-        bool fallen = false;
-        foreach (Transform block in gameController.AllBlocks.transform)
-        {
-            if (block.gameObject != gameController.newBlock && block.position.y <= gameController.planeTrigger.transform.position.y)
-            {
-                fallen = true;
-            }
-        }
-
+        bool fallen = FallenBlocks().Count > 0;
         if (fallen && !isFallen && gameController.isGameOn)
         {
             gameController.MakeAllKinematic();
             buttons.pauseGameBeforeContinue();
         }
         isFallen = fallen;
+    }
+
+    private List<GameObject> FallenBlocks()
+    {
+        List<GameObject> fallen = new List<GameObject>();
+        foreach (Transform block in gameController.AllBlocks.transform)
+        {
+            if (block.gameObject != gameController.newBlock && block.position.y <= gameController.planeTrigger.transform.position.y)
+            {
+                fallen.Add(block.gameObject);
+            }
+        }
+        return fallen;
     }
 
     public void getBestScore()
@@ -79,12 +85,9 @@ public class GameHelpers : MonoBehaviour
     /// </summary>
     public void ContinueGameAfterTrigg()
     {
-        foreach (Transform block in gameController.AllBlocks.transform)
+        foreach (GameObject block in FallenBlocks())
         {
-            if (block.gameObject != gameController.newBlock && block.position.y <= gameController.planeTrigger.transform.position.y)
-            {
-                Destroy(block.gameObject);
-            }
+            Destroy(block);
         }
         gameController.MakeAllUnKinematic();
         gameController.isContinued = false;
