@@ -553,11 +553,9 @@ public class Buttons : MonoBehaviour
             if (gameController.currentGameMode == 1)
             {
                 gameController.currentGameMode = 0;
-                // StopCoroutine is passed a new iterator from LerpColor(), not the running one, so
-                // it may not stop the lerp that is already playing.
-                StopCoroutine(gameController.LerpColor());
+                gameController.StopCoroutine("LerpColor");
                 gameController.GenerateRandomColor();
-                StartCoroutine(gameController.LerpColor());
+                gameController.StartCoroutine("LerpColor");
                 pg_and_gc_controller.setCurrentTable();
                 gameHelpers.getBestScore();
                 gameController.assignPrefs();
@@ -571,9 +569,9 @@ public class Buttons : MonoBehaviour
             else if(gameController.currentGameMode == 2)
             {
                 gameController.currentGameMode = 1;
-                StopCoroutine(gameController.LerpColor());
+                gameController.StopCoroutine("LerpColor");
                 gameController.GenerateRandomColor();
-                StartCoroutine(gameController.LerpColor());
+                gameController.StartCoroutine("LerpColor");
                 pg_and_gc_controller.setCurrentTable();
                 gameHelpers.getBestScore();
                 gameController.assignPrefs();
@@ -586,9 +584,9 @@ public class Buttons : MonoBehaviour
             }else if(gameController.currentGameMode == 3)
             {
                 gameController.currentGameMode = 2;
-                StopCoroutine(gameController.LerpColor());
+                gameController.StopCoroutine("LerpColor");
                 gameController.GenerateRandomColor();
-                StartCoroutine(gameController.LerpColor());
+                gameController.StartCoroutine("LerpColor");
                 pg_and_gc_controller.setCurrentTable();
                 gameHelpers.getBestScore();
                 gameController.assignPrefs();
@@ -604,9 +602,9 @@ public class Buttons : MonoBehaviour
             else if(gameController.currentGameMode == 4)
             {
                 gameController.currentGameMode = 3;
-                StopCoroutine(gameController.LerpColor());
+                gameController.StopCoroutine("LerpColor");
                 gameController.GenerateRandomColor();
-                StartCoroutine(gameController.LerpColor());
+                gameController.StartCoroutine("LerpColor");
                 pg_and_gc_controller.setCurrentTable();
                 gameHelpers.getBestScore();
                 gameController.assignPrefs();
@@ -619,9 +617,9 @@ public class Buttons : MonoBehaviour
             else if(gameController.currentGameMode == 5)
             {
                 gameController.currentGameMode = 4;
-                StopCoroutine(gameController.LerpColor());
+                gameController.StopCoroutine("LerpColor");
                 gameController.GenerateRandomColor();
-                StartCoroutine(gameController.LerpColor());
+                gameController.StartCoroutine("LerpColor");
                 pg_and_gc_controller.setCurrentTable();
                 gameHelpers.getBestScore();
                 gameController.assignPrefs();
@@ -634,9 +632,9 @@ public class Buttons : MonoBehaviour
             else if(gameController.currentGameMode == 6)
             {
                 gameController.currentGameMode = 5;
-                StopCoroutine(gameController.LerpColor());
+                gameController.StopCoroutine("LerpColor");
                 gameController.GenerateRandomColor();
-                StartCoroutine(gameController.LerpColor());
+                gameController.StartCoroutine("LerpColor");
                 pg_and_gc_controller.setCurrentTable();
                 gameHelpers.getBestScore();
                 gameController.assignPrefs();
@@ -658,9 +656,9 @@ public class Buttons : MonoBehaviour
         {
             
             gameController.currentGameMode = 1;
-            StopCoroutine(gameController.LerpColor());
+            gameController.StopCoroutine("LerpColor");
             gameController.GenerateRandomColor();
-            StartCoroutine(gameController.LerpColor());
+            gameController.StartCoroutine("LerpColor");
             pg_and_gc_controller.setCurrentTable();
             gameHelpers.getBestScore();
             gameController.assignPrefs();
@@ -675,9 +673,9 @@ public class Buttons : MonoBehaviour
         {
             
             gameController.currentGameMode = 2;
-            StopCoroutine(gameController.LerpColor());
+            gameController.StopCoroutine("LerpColor");
             gameController.GenerateRandomColor();
-            StartCoroutine(gameController.LerpColor());
+            gameController.StartCoroutine("LerpColor");
             pg_and_gc_controller.setCurrentTable();
             gameHelpers.getBestScore();
             gameController.assignPrefs();
@@ -691,9 +689,9 @@ public class Buttons : MonoBehaviour
         {
             
             gameController.currentGameMode = 3;
-            StopCoroutine(gameController.LerpColor());
+            gameController.StopCoroutine("LerpColor");
             gameController.GenerateRandomColor();
-            StartCoroutine(gameController.LerpColor());
+            gameController.StartCoroutine("LerpColor");
             pg_and_gc_controller.setCurrentTable();
             gameHelpers.getBestScore();
             gameController.assignPrefs();
@@ -707,9 +705,9 @@ public class Buttons : MonoBehaviour
         {
             
             gameController.currentGameMode = 4;
-            StopCoroutine(gameController.LerpColor());
+            gameController.StopCoroutine("LerpColor");
             gameController.GenerateRandomColor();
-            StartCoroutine(gameController.LerpColor());
+            gameController.StartCoroutine("LerpColor");
             pg_and_gc_controller.setCurrentTable();
             gameHelpers.getBestScore();
             gameController.assignPrefs();
@@ -724,9 +722,9 @@ public class Buttons : MonoBehaviour
         {
             
             gameController.currentGameMode = 5;
-            StopCoroutine(gameController.LerpColor());
+            gameController.StopCoroutine("LerpColor");
             gameController.GenerateRandomColor();
-            StartCoroutine(gameController.LerpColor());
+            gameController.StartCoroutine("LerpColor");
             pg_and_gc_controller.setCurrentTable();
             gameHelpers.getBestScore();
             gameController.assignPrefs();
@@ -740,9 +738,9 @@ public class Buttons : MonoBehaviour
         {
             
             gameController.currentGameMode = 6;
-            StopCoroutine(gameController.LerpColor());
+            gameController.StopCoroutine("LerpColor");
             gameController.GenerateRandomColor();
-            StartCoroutine(gameController.LerpColor());
+            gameController.StartCoroutine("LerpColor");
             pg_and_gc_controller.setCurrentTable();
             gameHelpers.getBestScore();
             gameController.assignPrefs();
@@ -990,9 +988,8 @@ public class Buttons : MonoBehaviour
 
         }
     
-        // The shared text uses the current Score, not a stored best. The image path assumes
-        // BestForToday.png already exists in persistentDataPath.
-        NativeShare.Share("Balance Game."+ txt + gameController.Score +", can you do better? https://play.google.com/store/apps/details?id=com.melnevan.balance",
+        // The image path assumes BestForToday.png already exists in persistentDataPath.
+        NativeShare.Share("Balance Game."+ txt + gameController.BestScore +", can you do better? https://play.google.com/store/apps/details?id=com.melnevan.balance",
             Application.persistentDataPath + "/BestForToday.png",
             "https://play.google.com/store/apps/details?id=com.melnevan.balance",
             "My Best in Balance");

@@ -242,6 +242,7 @@ public class GameController : MonoBehaviour {
         Time.timeScale = 1f;
         
         StopAllCoroutines();
+        AllBlocksForDestroy.Clear();
         
         // Cylinders are forced back to white before GameParts is emptied.
         if (nCylinder != null)
@@ -331,6 +332,7 @@ public class GameController : MonoBehaviour {
         Camera.main.GetComponent<Camera>().backgroundColor = tempColor;
         bestManBoardMaterial.color = tempColor;
         shopScreenPopUp.GetComponent<Image>().color = tempColor;
+        messagePopUpScreen.GetComponent<Image>().color = tempColor;
        
         adAndTapdaq.CheckAdInterstitialToShow();
     }

@@ -37,7 +37,7 @@ namespace GameDBDB_Data
 			if (textAsset == null)
 				return new ArgumentException(string.Format("Failed to load gameDB {0} at path: {1}", Name, path));
 
-			return Import (textAsset.text, true);
+			return Import (textAsset.text, notify);
 		}
 		public class UnityLogger : Logger
 		{
