@@ -30,8 +30,8 @@ public class Buttons : MonoBehaviour
         {
             // Seconds since the Unix epoch, cast to int. This is the same formula Start uses, so
             // the two values can be compared directly.
-            int now1 = (int)System.DateTime.UtcNow.Subtract(new System.DateTime(1970, 1, 1)).TotalSeconds;
-            SPlayerPrefs.SetString("lastTimeOpenedGame", now1.ToString());
+            int now = (int)System.DateTime.UtcNow.Subtract(new System.DateTime(1970, 1, 1)).TotalSeconds;
+            SPlayerPrefs.SetString("lastTimeOpenedGame", now.ToString());
         } 
         
 
@@ -46,11 +46,11 @@ public class Buttons : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        GameObject gameObject = GameObject.FindWithTag("GameController");
-        if(gameObject != null){
-            gameController = gameObject.GetComponent<GameController>();
-            gameHelpers =  gameObject.GetComponent<GameHelpers>();
-            pg_and_gc_controller =  gameObject.GetComponent<PG_And_GC_controller>();
+        GameObject gameControllerObj = GameObject.FindWithTag("GameController");
+        if(gameControllerObj != null){
+            gameController = gameControllerObj.GetComponent<GameController>();
+            gameHelpers =  gameControllerObj.GetComponent<GameHelpers>();
+            pg_and_gc_controller =  gameControllerObj.GetComponent<PG_And_GC_controller>();
         }
 
         if(gameController == null)
@@ -64,32 +64,30 @@ public class Buttons : MonoBehaviour
         ShowFreeMelodyPopUp();
         
 
-        int now2 = (int)System.DateTime.UtcNow.Subtract(new System.DateTime(1970, 1, 1)).TotalSeconds;
+        int now = (int)System.DateTime.UtcNow.Subtract(new System.DateTime(1970, 1, 1)).TotalSeconds;
 
-        var oldTimeStamp = now2;
-        // TryParse overwrites oldTimeStamp even when it fails, setting it to 0 rather than keeping
-        // the now2 value it was given on the line above.
+        int oldTimeStamp;
         int.TryParse(SPlayerPrefs.GetString("lastTimeOpenedGame"), out oldTimeStamp);
 
 
         // 260000 seconds is about 3 days (3 × 86400 = 259200), so a player who has been away at
         // least that long gets the crystal bonus pop-up. If the stored stamp doesn't parse,
         // TryParse leaves oldTimeStamp at 0, so the check passes and the bonus is shown.
-        if(oldTimeStamp + 260000 <= now2)
+        if(oldTimeStamp + 260000 <= now)
         {
             ShowMessagePopUpScreen("20 Crystals");
             Debug.Log("ShowMessagePopUpScreen");
-            Kochava.Event event21 = new Kochava.Event(Kochava.EventType.View);
-            event21.name = "BonusPopUpShowingAfter3DaysINactive";
-            Kochava.Tracker.SendEvent(event21);
+            Kochava.Event bonusPopUpEvent = new Kochava.Event(Kochava.EventType.View);
+            bonusPopUpEvent.name = "BonusPopUpShowingAfter3DaysINactive";
+            Kochava.Tracker.SendEvent(bonusPopUpEvent);
 
             // The stamp is refreshed on both branches, so the three-day gap is measured from the
             // last launch and not from the last time the bonus was granted.
-            SPlayerPrefs.SetString("lastTimeOpenedGame", now2.ToString());
+            SPlayerPrefs.SetString("lastTimeOpenedGame", now.ToString());
         }
         else
         {
-            SPlayerPrefs.SetString("lastTimeOpenedGame", now2.ToString());
+            SPlayerPrefs.SetString("lastTimeOpenedGame", now.ToString());
         }
         
 
@@ -278,9 +276,9 @@ public class Buttons : MonoBehaviour
 
         Time.timeScale = 1f;
 
-        Transform pauseButtons = GameObject.FindGameObjectWithTag("UI").transform.GetChild(1).transform.GetChild(3);
+        Transform pauseGameBeforeContinue = GameObject.FindGameObjectWithTag("UI").transform.GetChild(1).transform.GetChild(3);
 
-        pauseButtons.gameObject.SetActive(false);
+        pauseGameBeforeContinue.gameObject.SetActive(false);
         gameObject.GetComponent<TouchController>().enabled = true;
         pauseButton.SetActive(true);
 
@@ -331,17 +329,17 @@ public class Buttons : MonoBehaviour
                 StopAllCoroutines();
 
                 //Kochava
-                Kochava.Event event21 = new Kochava.Event(Kochava.EventType.LevelComplete);
-                event21.name = "ContinueButtonClickedAndContinued";
-                Kochava.Tracker.SendEvent(event21);
+                Kochava.Event continuedEvent = new Kochava.Event(Kochava.EventType.LevelComplete);
+                continuedEvent.name = "ContinueButtonClickedAndContinued";
+                Kochava.Tracker.SendEvent(continuedEvent);
             }
             else
             {
                 ShowShopPopUpScreen();
                  //Kochava
-                Kochava.Event event21 = new Kochava.Event(Kochava.EventType.LevelComplete);
-                event21.name = "ContinueButtonClickedAndnoCoins";
-                Kochava.Tracker.SendEvent(event21);
+                Kochava.Event noCoinsEvent = new Kochava.Event(Kochava.EventType.LevelComplete);
+                noCoinsEvent.name = "ContinueButtonClickedAndnoCoins";
+                Kochava.Tracker.SendEvent(noCoinsEvent);
             }
             
             
@@ -379,9 +377,9 @@ public class Buttons : MonoBehaviour
             GameObject.Find("mRandom").GetComponent<Button>().interactable = true;
         }
 
-        Kochava.Event event2 = new Kochava.Event(Kochava.EventType.View);
-        event2.name = "ShopShowing";
-        Kochava.Tracker.SendEvent(event2);
+        Kochava.Event shopShowingEvent = new Kochava.Event(Kochava.EventType.View);
+        shopShowingEvent.name = "ShopShowing";
+        Kochava.Tracker.SendEvent(shopShowingEvent);
     }
     public void closeShop()
     {
@@ -390,9 +388,9 @@ public class Buttons : MonoBehaviour
         Canvas.transform.GetChild(2).gameObject.SetActive(false);
         Canvas.transform.GetChild(0).gameObject.SetActive(true);
 
-        Kochava.Event event2 = new Kochava.Event(Kochava.EventType.View);
-        event2.name = "ShopClosing";
-        Kochava.Tracker.SendEvent(event2);
+        Kochava.Event shopClosingEvent = new Kochava.Event(Kochava.EventType.View);
+        shopClosingEvent.name = "ShopClosing";
+        Kochava.Tracker.SendEvent(shopClosingEvent);
 
     }
     
@@ -444,10 +442,10 @@ public class Buttons : MonoBehaviour
              Transform selctButton = EventSystem.current.currentSelectedGameObject.transform.GetChild(1);
              Transform selctedTextButton = EventSystem.current.currentSelectedGameObject.transform.GetChild(2);
 
-             Kochava.Event event2 = new Kochava.Event(Kochava.EventType.View);
-             event2.name = "ItemButtonClicked";
-             event2.orderId = EventSystem.current.currentSelectedGameObject.name;
-             Kochava.Tracker.SendEvent(event2);
+             Kochava.Event itemClickedEvent = new Kochava.Event(Kochava.EventType.View);
+             itemClickedEvent.name = "ItemButtonClicked";
+             itemClickedEvent.orderId = EventSystem.current.currentSelectedGameObject.name;
+             Kochava.Tracker.SendEvent(itemClickedEvent);
 
 
              // Buying only unlocks the melody and shows the select button. It doesn't choose the
@@ -537,9 +535,9 @@ public class Buttons : MonoBehaviour
         ShowFreeMelodyPopUp();
 
         //play game mode event
-        Kochava.Event event3 = new Kochava.Event(Kochava.EventType.LevelComplete);
-        event3.name = "RetryButtonClicked";
-        Kochava.Tracker.SendEvent(event3);
+        Kochava.Event retryEvent = new Kochava.Event(Kochava.EventType.LevelComplete);
+        retryEvent.name = "RetryButtonClicked";
+        Kochava.Tracker.SendEvent(retryEvent);
     }
 
     public void changeGameModeLeftButton()
@@ -760,9 +758,9 @@ public class Buttons : MonoBehaviour
         gameController.shopScreenPopUp.gameObject.GetComponent<Image>().color = gameController.RandomColorForLerp;   
         gameController.shopScreenPopUp.transform.parent.gameObject.SetActive(true);
 
-        Kochava.Event event62 = new Kochava.Event(Kochava.EventType.View);
-        event62.name = "ShopPopUpShowing";
-        Kochava.Tracker.SendEvent(event62);
+        Kochava.Event shopPopUpShowingEvent = new Kochava.Event(Kochava.EventType.View);
+        shopPopUpShowingEvent.name = "ShopPopUpShowing";
+        Kochava.Tracker.SendEvent(shopPopUpShowingEvent);
     }
 
     public void CloseShopPopUpScreen()
@@ -777,9 +775,9 @@ public class Buttons : MonoBehaviour
             StartCoroutine(gameHelpers.ContinueWaiting());
         }
 
-        Kochava.Event event62 = new Kochava.Event(Kochava.EventType.View);
-        event62.name = "ShopPopUpClosing";
-        Kochava.Tracker.SendEvent(event62);
+        Kochava.Event shopPopUpClosingEvent = new Kochava.Event(Kochava.EventType.View);
+        shopPopUpClosingEvent.name = "ShopPopUpClosing";
+        Kochava.Tracker.SendEvent(shopPopUpClosingEvent);
     }
 
 
@@ -793,10 +791,10 @@ public class Buttons : MonoBehaviour
         gameController.bonusDescriptionText.gameObject.GetComponent<TextMeshProUGUI>().text = descriptionText.ToUpper();
 
 
-        Kochava.Event event63 = new Kochava.Event(Kochava.EventType.View);
-        event63.name = "messagePopUpShowing";
-        event63.itemAddedFrom = descriptionText;
-        Kochava.Tracker.SendEvent(event63);
+        Kochava.Event messagePopUpShowingEvent = new Kochava.Event(Kochava.EventType.View);
+        messagePopUpShowingEvent.name = "messagePopUpShowing";
+        messagePopUpShowingEvent.itemAddedFrom = descriptionText;
+        Kochava.Tracker.SendEvent(messagePopUpShowingEvent);
 
 
     }
@@ -805,9 +803,9 @@ public class Buttons : MonoBehaviour
     {
         gameController.messagePopUpScreen.transform.parent.gameObject.SetActive(false);
 
-        Kochava.Event event63 = new Kochava.Event(Kochava.EventType.View);
-        event63.name = "messagePopUpClosing";
-        Kochava.Tracker.SendEvent(event63);
+        Kochava.Event messagePopUpClosingEvent = new Kochava.Event(Kochava.EventType.View);
+        messagePopUpClosingEvent.name = "messagePopUpClosing";
+        Kochava.Tracker.SendEvent(messagePopUpClosingEvent);
 
     }
 
@@ -839,9 +837,9 @@ public class Buttons : MonoBehaviour
 
                 showShop();
 
-                Kochava.Event event51 = new Kochava.Event(Kochava.EventType.PushOpened);
-                event51.name = "GetButtonClickedWhenFREE_MELODY";
-                Kochava.Tracker.SendEvent(event51);
+                Kochava.Event freeMelodyEvent = new Kochava.Event(Kochava.EventType.PushOpened);
+                freeMelodyEvent.name = "GetButtonClickedWhenFREE_MELODY";
+                Kochava.Tracker.SendEvent(freeMelodyEvent);
 
 
             }
@@ -860,14 +858,14 @@ public class Buttons : MonoBehaviour
             SPlayerPrefs.SetInt("getButtonClicked", getButtonClicked);
 
             //Kochava
-            Kochava.Event event55 = new Kochava.Event(Kochava.EventType.AddToCart);
-            event55.name = "GetButtonClickedWhen20_CRYSTALS_HowManyTimes";
-            event55.ratingValue = getButtonClicked;
-            Kochava.Tracker.SendEvent(event55);
+            Kochava.Event crystalsClaimCountEvent = new Kochava.Event(Kochava.EventType.AddToCart);
+            crystalsClaimCountEvent.name = "GetButtonClickedWhen20_CRYSTALS_HowManyTimes";
+            crystalsClaimCountEvent.ratingValue = getButtonClicked;
+            Kochava.Tracker.SendEvent(crystalsClaimCountEvent);
 
-            Kochava.Event event56 = new Kochava.Event(Kochava.EventType.AddToCart);
-            event56.name = "GetButtonClickedWhen20_CRYSTALS";
-            Kochava.Tracker.SendEvent(event56);
+            Kochava.Event crystalsClaimEvent = new Kochava.Event(Kochava.EventType.AddToCart);
+            crystalsClaimEvent.name = "GetButtonClickedWhen20_CRYSTALS";
+            Kochava.Tracker.SendEvent(crystalsClaimEvent);
         }
     }
 
@@ -932,9 +930,9 @@ public class Buttons : MonoBehaviour
         Application.OpenURL("https://www.facebook.com/melnevan");
         
 
-        Kochava.Event event57 = new Kochava.Event(Kochava.EventType.View);
-        event57.name = "FacebookClicked";
-        Kochava.Tracker.SendEvent(event57);
+        Kochava.Event facebookEvent = new Kochava.Event(Kochava.EventType.View);
+        facebookEvent.name = "FacebookClicked";
+        Kochava.Tracker.SendEvent(facebookEvent);
         
         
     }
@@ -944,16 +942,16 @@ public class Buttons : MonoBehaviour
         print("RateUsButton");
         Application.OpenURL("market://details?id=com.melnevan.balance");
 
-        Kochava.Event event58 = new Kochava.Event(Kochava.EventType.View);
-        event58.name = "RateUsClicked";
-        Kochava.Tracker.SendEvent(event58);
+        Kochava.Event rateUsEvent = new Kochava.Event(Kochava.EventType.View);
+        rateUsEvent.name = "RateUsClicked";
+        Kochava.Tracker.SendEvent(rateUsEvent);
     }
 
     public void ShareButton()
     {
-        Kochava.Event event59 = new Kochava.Event(Kochava.EventType.View);
-        event59.name = "ShareButtonClicked";
-        Kochava.Tracker.SendEvent(event59);
+        Kochava.Event shareEvent = new Kochava.Event(Kochava.EventType.View);
+        shareEvent.name = "ShareButtonClicked";
+        Kochava.Tracker.SendEvent(shareEvent);
 
 
 

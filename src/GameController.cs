@@ -720,11 +720,11 @@ public void CheckIsStageComplete()
         PhraseBlock.transform.DOScale(new Vector3(1, 1, 1), 0.6f).SetUpdate(true);
         isStageComplete = true;
         
-        var cheat = new Kochava.Event(Kochava.EventType.LevelComplete)
+        var stageCompleteEvent = new Kochava.Event(Kochava.EventType.LevelComplete)
         {
             name = "StageCompeted",
         };
-        Tracker.SendEvent(cheat);
+        Tracker.SendEvent(stageCompleteEvent);
     }
 }
 
@@ -1918,8 +1918,8 @@ public List<int> CalcCounts(int goalBlocks)
                 }
                 AllBlocksForDestroy.Add(item);
             }
-            StartCoroutine(CorotuneForDestroyChangeColor());
-            StartCoroutine(CorotuneForDestroyChangeScale());
+            StartCoroutine(FadeMarkedBlocksToRed());
+            StartCoroutine(DestroyMarkedBlocks());
             
         }
         
@@ -2375,10 +2375,10 @@ public List<int> CalcCounts(int goalBlocks)
 
     /// <summary>
     /// Fades every marked block toward red. The step is 0.01 per 0.02 s wait, so a full fade would
-    /// take about 2 s. The scale coroutine destroys the blocks after 1.2 s, and the first destroyed
+    /// take about 2 s. DestroyMarkedBlocks destroys the blocks after 1.2 s, and the first destroyed
     /// entry found then ends this loop.
     /// </summary>
-    private IEnumerator CorotuneForDestroyChangeColor()
+    private IEnumerator FadeMarkedBlocksToRed()
     {
         float progress = 0;
         var increment = 0.01f;
@@ -2407,7 +2407,7 @@ public List<int> CalcCounts(int goalBlocks)
     /// Destroys the marked blocks after 1.2 s and empties the list, so the next mode-3 cull starts
     /// fresh.
     /// </summary>
-    private IEnumerator CorotuneForDestroyChangeScale()
+    private IEnumerator DestroyMarkedBlocks()
     {
         yield return new WaitForSeconds(1.2f);
         foreach (var item in AllBlocksForDestroy)
