@@ -187,8 +187,8 @@ public class Buttons : MonoBehaviour
             gameController.ScoreText.transform.localPosition = new Vector3(0, 764, 0);
             gameController.ScoreText.transform.GetComponent<RectTransform>().sizeDelta = new Vector2 (400, 160);
             gameController.ScoreText.enabled = true;
-            gameController.StageBlock.gameObject.SetActive(false);
-            gameController.PhraseBlock.gameObject.SetActive(false);
+            gameController.StageBlock.SetActive(false);
+            gameController.PhraseBlock.SetActive(false);
 
             
 
@@ -196,22 +196,22 @@ public class Buttons : MonoBehaviour
         }
         gameObject.GetComponent<TouchController>().enabled = true;
 
-        gameController.Board.transform.localEulerAngles = new Vector3(0, 0, 00);
+        gameController.Board.transform.localEulerAngles = Vector3.zero;
        
 
         SPlayerPrefs.SetInt("currentGameMode", gameController.currentGameMode);
         // timeScale is reset here because a paused or continue-pending game may have left it at 0.
         Time.timeScale = 1f;
         GetComponent<TouchController>().enabled = true;
-        Transform startScreen = gameplayCanvas.transform.GetChild(2);
-        Transform shopScreen = gameplayCanvas.transform.GetChild(3);
+        Transform startScreen = gameplayCanvas.GetChild(2);
+        Transform shopScreen = gameplayCanvas.GetChild(3);
         startScreen.gameObject.SetActive(false);
         shopScreen.gameObject.SetActive(false);
         pauseButton.SetActive(true);
         gameController.playStartMusic();
 
         // Fire-and-forget: the task is never awaited, so any exception it throws is not seen here.
-        Task dummyPlayGamesTask = Task.Run(() =>pg_and_gc_controller.GetTodayFromGC_or_PG_async());
+        Task.Run(() =>pg_and_gc_controller.GetTodayFromGC_or_PG_async());
 
         //play game mode event
         Kochava.Event eventStart = new Kochava.Event(Kochava.EventType.LevelComplete);
@@ -230,7 +230,7 @@ public class Buttons : MonoBehaviour
         // of these.
         Time.timeScale = 0f;
 
-        Transform pauseButtons = GameObject.FindGameObjectWithTag("UI").transform.GetChild(1).transform.GetChild(2);
+        Transform pauseButtons = GameObject.FindGameObjectWithTag("UI").transform.GetChild(1).GetChild(2);
 
         pauseButtons.gameObject.SetActive(true);
         gameObject.GetComponent<TouchController>().enabled = false;
@@ -241,7 +241,7 @@ public class Buttons : MonoBehaviour
 
         Time.timeScale = 1f;
 
-        Transform pauseButtons = GameObject.FindGameObjectWithTag("UI").transform.GetChild(1).transform.GetChild(2);
+        Transform pauseButtons = GameObject.FindGameObjectWithTag("UI").transform.GetChild(1).GetChild(2);
 
         pauseButtons.gameObject.SetActive(false);
         gameObject.GetComponent<TouchController>().enabled = true;
@@ -254,12 +254,12 @@ public class Buttons : MonoBehaviour
         pauseButton.SetActive(false);
         Time.timeScale = 0f;
 
-        Transform pauseGameBeforeContinue = GameObject.FindGameObjectWithTag("UI").transform.GetChild(1).transform.GetChild(3);
+        Transform pauseGameBeforeContinue = GameObject.FindGameObjectWithTag("UI").transform.GetChild(1).GetChild(3);
 
         pauseGameBeforeContinue.gameObject.SetActive(true);
 
 
-        pauseGameBeforeContinue.transform.GetChild(1).gameObject.GetComponent<Image>().color = gameController.RandomColorForLerp;
+        pauseGameBeforeContinue.GetChild(1).gameObject.GetComponent<Image>().color = gameController.RandomColorForLerp;
         gameObject.GetComponent<TouchController>().enabled = false;
 
         // The continue countdown coroutine is owned by this component, which lets
@@ -276,7 +276,7 @@ public class Buttons : MonoBehaviour
 
         Time.timeScale = 1f;
 
-        Transform pauseGameBeforeContinue = GameObject.FindGameObjectWithTag("UI").transform.GetChild(1).transform.GetChild(3);
+        Transform pauseGameBeforeContinue = GameObject.FindGameObjectWithTag("UI").transform.GetChild(1).GetChild(3);
 
         pauseGameBeforeContinue.gameObject.SetActive(false);
         gameObject.GetComponent<TouchController>().enabled = true;
@@ -319,7 +319,7 @@ public class Buttons : MonoBehaviour
 
                 Time.timeScale = 1f;
 
-                Transform pauseGameBeforeContinue = GameObject.FindGameObjectWithTag("UI").transform.GetChild(1).transform.GetChild(3);
+                Transform pauseGameBeforeContinue = GameObject.FindGameObjectWithTag("UI").transform.GetChild(1).GetChild(3);
 
                 pauseGameBeforeContinue.gameObject.SetActive(false);
                 
@@ -755,7 +755,7 @@ public class Buttons : MonoBehaviour
 
     public void ShowShopPopUpScreen()
     {
-        gameController.shopScreenPopUp.gameObject.GetComponent<Image>().color = gameController.RandomColorForLerp;   
+        gameController.shopScreenPopUp.GetComponent<Image>().color = gameController.RandomColorForLerp;   
         gameController.shopScreenPopUp.transform.parent.gameObject.SetActive(true);
 
         Kochava.Event shopPopUpShowingEvent = new Kochava.Event(Kochava.EventType.View);
@@ -783,12 +783,12 @@ public class Buttons : MonoBehaviour
 
     public void ShowMessagePopUpScreen(String descriptionText)
     {
-        gameController.messagePopUpScreen.gameObject.GetComponent<Image>().color = gameController.RandomColorForLerp;
+        gameController.messagePopUpScreen.GetComponent<Image>().color = gameController.RandomColorForLerp;
         gameController.messagePopUpScreen.transform.parent.gameObject.SetActive(true);
         // The text is upper-cased, so GetButtonClicked has to compare against "FREE MELODY" and
         // "20 CRYSTALS" in capitals. Callers must pass text that upper-cases to one of those, or
         // the Get button does nothing.
-        gameController.bonusDescriptionText.gameObject.GetComponent<TextMeshProUGUI>().text = descriptionText.ToUpper();
+        gameController.bonusDescriptionText.GetComponent<TextMeshProUGUI>().text = descriptionText.ToUpper();
 
 
         Kochava.Event messagePopUpShowingEvent = new Kochava.Event(Kochava.EventType.View);
@@ -811,7 +811,7 @@ public class Buttons : MonoBehaviour
 
     public void GetButtonClicked()
     {
-        if(gameController.bonusDescriptionText.gameObject.GetComponent<TextMeshProUGUI>().text == "FREE MELODY")
+        if(gameController.bonusDescriptionText.GetComponent<TextMeshProUGUI>().text == "FREE MELODY")
         {
 
 
@@ -844,7 +844,7 @@ public class Buttons : MonoBehaviour
 
             }
         }
-        else if(gameController.bonusDescriptionText.gameObject.GetComponent<TextMeshProUGUI>().text == "20 CRYSTALS")
+        else if(gameController.bonusDescriptionText.GetComponent<TextMeshProUGUI>().text == "20 CRYSTALS")
         {
             // The crystal bonus isn't guarded by a flag; each press while the pop-up shows this
             // text adds 20 crystals.

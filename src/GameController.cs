@@ -224,11 +224,10 @@ public class GameController : MonoBehaviour {
             generateBlockRandomColor();
         }
         
-        var tempColor = RandomColorForLerp;
-        Camera.main.GetComponent<Camera>().backgroundColor = tempColor;
-        bestManBoardMaterial.color = tempColor;
-        shopScreenPopUp.GetComponent<Image>().color = tempColor;
-        messagePopUpScreen.GetComponent<Image>().color = tempColor;
+        Camera.main.backgroundColor = RandomColorForLerp;
+        bestManBoardMaterial.color = RandomColorForLerp;
+        shopScreenPopUp.GetComponent<Image>().color = RandomColorForLerp;
+        messagePopUpScreen.GetComponent<Image>().color = RandomColorForLerp;
     }
 
     /// <summary>
@@ -328,11 +327,10 @@ public class GameController : MonoBehaviour {
         {
             generateBlockRandomColor();
         }
-        var tempColor = RandomColorForLerp;
-        Camera.main.GetComponent<Camera>().backgroundColor = tempColor;
-        bestManBoardMaterial.color = tempColor;
-        shopScreenPopUp.GetComponent<Image>().color = tempColor;
-        messagePopUpScreen.GetComponent<Image>().color = tempColor;
+        Camera.main.backgroundColor = RandomColorForLerp;
+        bestManBoardMaterial.color = RandomColorForLerp;
+        shopScreenPopUp.GetComponent<Image>().color = RandomColorForLerp;
+        messagePopUpScreen.GetComponent<Image>().color = RandomColorForLerp;
        
         adAndTapdaq.CheckAdInterstitialToShow();
     }
@@ -551,7 +549,7 @@ public class GameController : MonoBehaviour {
        // reads its angle.
        if (currentGameMode == 5 || currentGameMode == 6)
        {
-           onlyBoard = nBoard.gameObject;
+           onlyBoard = nBoard;
        }
        else
        {
@@ -691,7 +689,7 @@ public void GenerateStage()
     StageBlock.SetActive(false);
     StageBlock.SetActive(true);
     StageBlock.transform.localScale = Vector3.zero;
-    StageBlock.transform.DOScale(new Vector3(1, 1, 1), 0.75f).SetUpdate(true);
+    StageBlock.transform.DOScale(Vector3.one, 0.75f).SetUpdate(true);
     
 }
 
@@ -717,7 +715,7 @@ public void CheckIsStageComplete()
         PhraseBlock.transform.GetChild(0).gameObject.GetComponent<TextMeshPro>().text = randomPhrase["phraseVal"];
         PhraseBlock.transform.GetChild(1).gameObject.GetComponent<TextMeshPro>().text = randomPhrase["phraseManNameVal"];
         PhraseBlock.SetActive(true);
-        PhraseBlock.transform.DOScale(new Vector3(1, 1, 1), 0.6f).SetUpdate(true);
+        PhraseBlock.transform.DOScale(Vector3.one, 0.6f).SetUpdate(true);
         isStageComplete = true;
         
         var stageCompleteEvent = new Kochava.Event(Kochava.EventType.LevelComplete)
@@ -2079,7 +2077,7 @@ public List<int> CalcCounts(int goalBlocks)
             newBlock.GetComponent<BlockScript>().enabled = true;
             // Modes 4 to 6 record the stacked block's name so that SpawnBlock avoids repeating it
             // next time.
-            lastBlockName = newBlock.gameObject.name;
+            lastBlockName = newBlock.name;
 
             
         }
@@ -2087,7 +2085,7 @@ public List<int> CalcCounts(int goalBlocks)
         if (currentGameMode == 5 || currentGameMode == 6)
         {
             newBlock.GetComponent<BlockScript>().enabled = true;
-            lastBlockName = newBlock.gameObject.name;
+            lastBlockName = newBlock.name;
 
             
         }
@@ -2128,7 +2126,7 @@ public List<int> CalcCounts(int goalBlocks)
 
         // The old top segment is zeroed first, and the new segment then copies its rotation, which
         // is now zero.
-        g.transform.localEulerAngles = new Vector3(0,0,0);
+        g.transform.localEulerAngles = Vector3.zero;
         
         GameObject currentBlock = Instantiate(BoardBlock, pos, Quaternion.identity);
 
@@ -2150,7 +2148,7 @@ public List<int> CalcCounts(int goalBlocks)
         
         Vector3 pos2 = new Vector3(g2.transform.position.x, g2.transform.position.y + deltaBoardBlockYPos, g2.transform.position.z);
 
-        g2.transform.localEulerAngles = new Vector3(0,0,0);
+        g2.transform.localEulerAngles = Vector3.zero;
         
         GameObject currentBlock2 = Instantiate(BoardBlock, pos2, Quaternion.identity);
 
@@ -2171,7 +2169,7 @@ public List<int> CalcCounts(int goalBlocks)
    /// </summary>
    public void GenerateRandomColor()
     {
-        RandomColorForLerp = Color.HSVToRGB(Random.Range(0.01f, 0.99f), 0.600000023841858f, 0.5f);
+        RandomColorForLerp = Color.HSVToRGB(Random.Range(0.01f, 0.99f), 0.6f, 0.5f);
     }
    
    /// <summary>
@@ -2187,8 +2185,8 @@ public List<int> CalcCounts(int goalBlocks)
        while(progress <1)
        {
            
-           Camera.main.GetComponent<Camera>().backgroundColor = Color.Lerp(Camera.main.GetComponent<Camera>().backgroundColor, endColor, progress / 1f);
-           bestManBoardMaterial.color = Color.Lerp(bestManBoardMaterial.color, endColor, progress / 1f);
+           Camera.main.backgroundColor = Color.Lerp(Camera.main.backgroundColor, endColor, progress);
+           bestManBoardMaterial.color = Color.Lerp(bestManBoardMaterial.color, endColor, progress);
            progress += Time.deltaTime;
            yield return new WaitForSeconds(smoothness);
        }

@@ -32,7 +32,7 @@ public class TouchController : MonoBehaviour
             if ((Input.GetTouch(0).phase == TouchPhase.Began) && (Time.time - lastTimeTap > tapCooldown))
             {
                 lastTimeTap = Time.time;
-                if ((gameController.newBlock.gameObject.name != null) && (gameController.isGameOn == true))
+                if ((gameController.newBlock.name != null) && (gameController.isGameOn == true))
                 {
                     gameController.StackBlock();
                 }
@@ -43,7 +43,7 @@ public class TouchController : MonoBehaviour
         if (Input.GetKeyDown(KeyCode.Space) && (Time.time - lastTimeTap > tapCooldown))
         {
             lastTimeTap = Time.time;
-            if ((gameController.newBlock.gameObject.name != null) && (gameController.isGameOn == true))
+            if ((gameController.newBlock.name != null) && (gameController.isGameOn == true))
             {
                 gameController.StackBlock();
             }
