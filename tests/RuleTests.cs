@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
 
-// The rules the jobs rest on.
+// The rules that play rests on.
 public class RuleTests : SceneTest
 {
     [Fact]

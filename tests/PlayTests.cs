@@ -6,8 +6,8 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// One test a job of shared/JOBS.md, played through the start's scene.
-public class JobTests : SceneTest
+// One test for each thing a player does, played through the start's scene.
+public class PlayTests : SceneTest
 {
     [Fact]
     public void Boot_FirstRunReadsDefaultsAndSpawnsTheMode()
